@@ -23,8 +23,7 @@ public class ComboMeter : MonoBehaviour
         // Fill eases toward the target at 0.8 per second, so an empty bar takes 1.25 s to fill.
         bar.fillAmount = Mathf.MoveTowards(bar.fillAmount, value, 0.8f * Time.deltaTime);
 
-        // The integer Range(-1, 1) returns only -1 or 0, so the shake goes only down-left, up to 5
-        // units at full fill.
-        rectTransform.anchoredPosition = startPosition + new Vector2(Random.Range(-1, 1), Random.Range(-1, 1)) * bar.fillAmount * 5f;
+        // The shake goes up to 5 units each way at full fill.
+        rectTransform.anchoredPosition = startPosition + new Vector2(Random.Range(-1f, 1f), Random.Range(-1f, 1f)) * bar.fillAmount * 5f;
     }
 }

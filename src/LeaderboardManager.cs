@@ -182,7 +182,7 @@ public class LeaderboardManager : MonoBehaviour
 	/// </summary>
 	/// <param name="score">Score.</param>
 	/// <param name="micropayments">Micropayments count.</param>
-	public void SendScore(int score, int micropayments)
+	public void SendScore(int score, int micropayments = 0)
 	{
 		Debug.Log("Saving score");
 		Debug.Log("Best " + best);
