@@ -112,7 +112,7 @@ public static class Scenes
 
         var main = Add<MainScreen>(Obj("MainScreen"));
         main.background = background;
-        main.content = Obj("Main", main.gameObject, "Panel");
+        main.content = Obj("MainPage", main.gameObject, "Panel");
         main.musicBtn = Toggle("Music", main.content);
         main.soundFxBtn = Toggle("SoundFx", main.content);
         main.controlBtn = Toggle("AltControl", main.content);
@@ -129,7 +129,7 @@ public static class Scenes
 
         var leaderboards = Add<LeaderboardsScreen>(Obj("LeaderboardsScreen"));
         leaderboards.background = background;
-        leaderboards.content = Page("Leaderboards", leaderboards.gameObject, out leaderboards.bar, out leaderboards.backBtn);
+        leaderboards.content = Page("LeaderboardsPage", leaderboards.gameObject, out leaderboards.bar, out leaderboards.backBtn);
         leaderboards.scoreItemsContainer = List(leaderboards.content, "Rank | Nick | Score | Flag", out leaderboards.slider, out leaderboards.scrollRect);
         var row = Prefab("ScoreItem", "ScoreItemUI");
         var scoreItem = Add<ScoreItemUI>(row);
@@ -145,7 +145,7 @@ public static class Scenes
 
         var shop = Add<ShopScreen>(Obj("ShopScreen"));
         shop.background = background;
-        shop.content = Page("Shop", shop.gameObject, out shop.bar, out shop.backBtn);
+        shop.content = Page("ShopPage", shop.gameObject, out shop.bar, out shop.backBtn);
         shop.iapItemsContainer = List(shop.content, "Item | Description | Price | Icon", out shop.slider, out shop.scrollRect);
         var item = Prefab("IAPItem", "IAPItemUI");
         var iapItem = Add<IAPItemUI>(item);
@@ -162,7 +162,7 @@ public static class Scenes
 
         var credits = Add<CreditsScreen>(Obj("CreditsScreen"));
         credits.background = background;
-        credits.content = Page("Credits", credits.gameObject, out credits.bar, out credits.backBtn);
+        credits.content = Page("CreditsPage", credits.gameObject, out credits.bar, out credits.backBtn);
         Label("Authors", credits.content, "Made by the studio: code, art and music.");
         Button("StudioSite", credits.content);
         menu.credits = credits;
