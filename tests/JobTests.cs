@@ -267,7 +267,7 @@ public class JobTests : Session
         Run("wait 3.1", "send GameOverForm OnBuyBtnClick", "send GameOverForm OnGetBonusBtnClick", "wait 0.6");
 
         Assert.Contains("Product: 'life_5x', PurchaseFailureReason: PaymentDeclined", Output);
-        Assert.Contains("ad rewarded video", Output);
+        Assert.Contains("ad rewarded video shown", Output);
         Assert.Equal(GameController.GameState.InGame, Game.State);
         Assert.True(Game.monkey.IsAlive() && Shown("HUD"));
         Assert.Equal(0, IAPManager.Instance.Lifes);

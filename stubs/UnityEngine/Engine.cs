@@ -233,7 +233,7 @@ namespace UnityEngine
             {
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!field.IsNotSerialized && !field.IsInitOnly && Map(field.GetValue(from), map, out var value))
+                    if (!field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly && Map(field.GetValue(from), map, out var value))
                     {
                         field.SetValue(to, value);
                     }

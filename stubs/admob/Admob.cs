@@ -28,13 +28,17 @@ namespace admob
         {
         }
 
-        public void showInterstitial() => Engine.Print("ad interstitial");
+        public void showInterstitial() => Engine.Print("ad interstitial shown");
 
-        public void loadRewardedVideo(string rewardedVideoID) => rewardedVideoEventHandler?.Invoke(AdmobEvent.onAdLoaded, rewardedVideoID);
+        public void loadRewardedVideo(string rewardedVideoID)
+        {
+            Engine.Print("ad rewarded video loaded");
+            rewardedVideoEventHandler?.Invoke(AdmobEvent.onAdLoaded, rewardedVideoID);
+        }
 
         public void showRewardedVideo()
         {
-            Engine.Print("ad rewarded video");
+            Engine.Print("ad rewarded video shown");
             rewardedVideoEventHandler?.Invoke(AdmobEvent.onRewarded, "");
         }
     }
