@@ -111,17 +111,17 @@ public class JobTests : Session
         StartServer();
         Post("Ace", 500, "other-device");
         LeaderboardManager.Instance.SendScore(120);
-        Run("send MenuController NavigateTo leaderboards", "wait 0.1");
+        Run("wait 0.1", "send MenuController NavigateTo leaderboards", "wait 0.1");
 
         string nick = LeaderboardManager.Instance.Nick;
         Assert.Equal($"1 Ace 500 Spain\n2 {nick} 120 Unknown", Rows());
         Assert.Equal(Color.yellow, Tagged("ScoreItemUI")[1].GetComponentInChildren<Text>().color);
         Assert.Equal(40, Get<Dropdown>("Country").options.Count);
 
-        Run("send LeaderboardsScreen OnNickChanged Bob", "send LeaderboardsScreen OnCountryChanged 34", "wait 0.1");
+        Run("send LeaderboardsScreen OnNickChanged Bob", "wait 0.1", "send LeaderboardsScreen OnCountryChanged 34", "wait 0.1");
         Assert.Equal("1 Ace 500 Spain\n2 Bob 120 Spain", Rows());
         Assert.Equal("Spain", PlayerPrefs.GetString("country"));
-        Run("send LeaderboardsScreen GetBestScores", "send MenuController NavigateTo leaderboards", "wait 0.1");
+        Run("send MenuController NavigateTo main", "send MenuController NavigateTo leaderboards", "wait 0.1");
         Assert.Equal("1 Ace 500 Spain\n2 Bob 120 Spain", Rows());
 
         Get<ScrollRect>("ScrollView").verticalNormalizedPosition = 0.25f;
@@ -175,6 +175,8 @@ public class JobTests : Session
         Run("wait 1.5");
         Assert.Equal("10", Text("Score"));
         Assert.InRange(Get<Image>("ComboBar").fillAmount, 0.19f, 0.21f);
+        var meter = Get<RectTransform>("ComboMeter");
+        Assert.True(Until(() => meter.anchoredPosition.x > 0f, 1f) && Until(() => meter.anchoredPosition.y > 0f, 1f));
 
         Assert.True(Until(() => Game.Combo == 0));
         Assert.Contains("sad", Get<SpriteRenderer>("Face").sprite.name);
@@ -247,7 +249,8 @@ public class JobTests : Session
         Die();
         Assert.Contains("dead", Get<SpriteRenderer>("Face").sprite.name);
         Run("wait 1.1");
-        Assert.Equal(4, Get<SpinningStars>("DizzyStars").transform.childCount);
+        var star = Get<SpinningStars>("DizzyStars").transform.GetChild(0).localPosition;
+        Assert.Equal(1f, star.x * star.x + star.y * star.y * 4f, 3);
         Run("wait 2");
 
         Assert.True(Get<Animator>("GameOverForm").GetBool("Show"));
@@ -321,5 +324,12 @@ public class JobTests : Session
         var peel = Tagged("BananaPeel")[0];
         Run("wait 5.1");
         Assert.False(peel);
+
+        Game.OnBananaCatch(GameObject.Find("Basket"));
+        Run("wait 0.1");
+        var popup = GameObject.Find("Points");
+        Run("wait 1");
+        Assert.False(popup.activeSelf);
+        Assert.Same(Recycler.Instance.transform, popup.transform.parent);
     }
 }

@@ -127,6 +127,6 @@ public abstract class Session : IDisposable
     {
         server?.StopAsync().Wait();
         File.Delete(prefs);
-        Assert.DoesNotContain("Exception", Output);
+        Assert.DoesNotMatch("Exception|no active", Output);
     }
 }

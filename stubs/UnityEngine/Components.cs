@@ -100,7 +100,6 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force,
         Impulse
     }
 
@@ -111,10 +110,10 @@ namespace UnityEngine
         public float gravityScale = 1f;
         public Vector2 velocity;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            velocity += force * (mode == ForceMode2D.Impulse ? 1f : Engine.FrameTime);
-        }
+        /// <summary>
+        /// The mass is 1, so an impulse adds itself to the velocity.
+        /// </summary>
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force;
     }
 
     public class Collider2D : Behaviour
@@ -153,19 +152,16 @@ namespace UnityEngine
 
     public class Collision2D
     {
+        /// <summary>
+        /// collider is the other side's, otherCollider the receiver's own.
+        /// </summary>
         public Collision2D(Collider2D collider, Collider2D otherCollider)
         {
             this.collider = collider;
-            this.otherCollider = otherCollider;
             contacts = new[] { new ContactPoint2D { collider = collider, otherCollider = otherCollider } };
         }
 
-        /// <summary>
-        /// The other side's collider; otherCollider is the receiver's own.
-        /// </summary>
         public Collider2D collider { get; }
-
-        public Collider2D otherCollider { get; }
 
         public ContactPoint2D[] contacts { get; }
     }

@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => o is not null && !o.destroyed;
 
-        public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, null);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
@@ -126,8 +124,6 @@ namespace UnityEngine
                 Engine.Broadcast(this, "OnEnable");
             }
         }
-
-        public void SendMessage(string method, object value = null) => Engine.Send(this, method, value);
     }
 
     public class Component : Object

@@ -24,7 +24,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         LeftArrow,
         RightArrow,
         UpArrow,
