@@ -105,6 +105,8 @@ namespace UnityEngine
                 .FirstOrDefault(c => c != null);
         }
 
+        public void SendMessage(string methodName, object value = null) => Engine.Send(this, methodName, value);
+
         public void SetActive(bool value)
         {
             if (value == activeSelf)
