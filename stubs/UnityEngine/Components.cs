@@ -184,8 +184,8 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             }
 
-            var colliders = objects.SelectMany(g => g.components.OfType<BoxCollider2D>())
-                .Where(c => c.enabled && (c.attachedRigidbody?.simulated ?? true)).ToList();
+            var colliders = objects.SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(c => c.enabled)
+                .Select(c => (collider: c, body: c.attachedRigidbody)).Where(c => c.body?.simulated ?? true).ToList();
             var overlaps = new HashSet<(int, int)>();
             var entered = new List<(Collider2D, Collider2D)>();
 
@@ -193,11 +193,10 @@ namespace UnityEngine
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    var a = colliders[i];
-                    var b = colliders[j];
+                    var (a, b) = (colliders[i].collider, colliders[j].collider);
                     var key = (Math.Min(a.id, b.id), Math.Max(a.id, b.id));
 
-                    if (a.attachedRigidbody != b.attachedRigidbody && Overlap(a, b) && overlaps.Add(key) && !Engine.contacts.Contains(key))
+                    if (colliders[i].body != colliders[j].body && Overlap(a, b) && overlaps.Add(key) && !Engine.contacts.Contains(key))
                     {
                         entered.Add((a, b));
                     }
