@@ -34,11 +34,26 @@ public static class Program
     }
 
     /// <summary>
-    /// One command: down KEY, up KEY, send OBJECT METHOD [ARG], wait SECONDS or show.
+    /// One command: down KEY, up KEY, press BUTTON [PLACE], set WIDGET VALUE, send OBJECT MESSAGE [ARG],
+    /// wait SECONDS or show. A value that can't be read is printed, and play goes on.
     /// </summary>
     public static void Run(string line)
     {
-        var words = line.Split('#')[0].Split(' ', 4, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        try
+        {
+            Play(line);
+        }
+        catch (Exception e) when (e is FormatException or ArgumentException or InvalidCastException or OverflowException or IndexOutOfRangeException)
+        {
+            Engine.Print("can't read: " + line);
+        }
+    }
+
+    static void Play(string line)
+    {
+        var command = line.Split('#')[0].Trim();
+        var words = command.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        var rest = command.Substring(words.FirstOrDefault()?.Length ?? 0).Trim();
 
         switch (words.FirstOrDefault())
         {
@@ -51,6 +66,19 @@ public static class Program
 
             case "up":
                 Engine.Release(Enum.Parse<KeyCode>(words[1]));
+                break;
+
+            case "press":
+                Press(rest);
+                break;
+
+            case "set":
+                Set(words[1], rest.Substring(words[1].Length).Trim());
+                break;
+
+            // Only the host's own messages: what a widget does, a player presses or sets.
+            case "send" when !words[2].StartsWith("OnApplication"):
+                Engine.Print($"{words[2]} is not the host's message: press or set its widget");
                 break;
 
             case "send":
@@ -78,13 +106,83 @@ public static class Program
     }
 
     /// <summary>
+    /// Active, and not a form that is hidden.
+    /// </summary>
+    static bool Visible(GameObject g) => g.activeSelf && !(g.CompareTag("Panel") && g.GetComponent<Animator>() is Animator form && !form.GetBool("Show"));
+
+    static bool OnScreen(GameObject g) => Visible(g) && (g.transform.parent == null || OnScreen(g.transform.parent.gameObject));
+
+    /// <summary>
+    /// A tap on a button on screen, found by its name or its label, or by its place among those of
+    /// one name (press IAPItem 2); a button that is not there or is disabled takes no tap.
+    /// </summary>
+    static void Press(string name)
+    {
+        var buttons = Engine.Live().Where(OnScreen).Select(g => g.GetComponent<Button>()).Where(b => b != null).ToList();
+        var button = buttons.FirstOrDefault(b => b.gameObject.name == name || b.GetComponentInChildren<Text>()?.text == name);
+        var words = name.Split(' ');
+
+        if (button == null && words.Length > 1 && int.TryParse(words.Last(), out int place))
+        {
+            button = buttons.Where(b => b.gameObject.name == string.Join(" ", words.SkipLast(1))).ElementAtOrDefault(place - 1);
+        }
+
+        if (button == null || !button.interactable)
+        {
+            Engine.Print($"no {name} button to press on screen");
+            return;
+        }
+
+        button.onClick.Invoke();
+    }
+
+    /// <summary>
+    /// A player's use of a toggle (on or off), field (text), dropdown (choice or index), slider or
+    /// scroll view (0..1) on screen: it takes the value, then its handlers get it.
+    /// </summary>
+    static void Set(string name, string value)
+    {
+        var g = Engine.Live().FirstOrDefault(o => o.name == name && OnScreen(o));
+        var toggle = g?.GetComponent<Toggle>();
+        var field = g?.GetComponent<InputField>();
+        var dropdown = g?.GetComponent<Dropdown>();
+        var slider = g?.GetComponent<Slider>();
+        var scroll = g?.GetComponent<ScrollRect>();
+
+        if (toggle != null)
+        {
+            toggle.isOn = value == "on" || value != "off" && bool.Parse(value);
+        }
+        else if (field != null)
+        {
+            field.text = value;
+            field.onEndEdit.Invoke(value);
+        }
+        else if (dropdown != null)
+        {
+            int choice = dropdown.options.FindIndex(o => o.text == value);
+            dropdown.value = choice >= 0 ? choice : int.Parse(value);
+        }
+        else if (slider != null)
+        {
+            slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+        }
+        else if (scroll != null)
+        {
+            scroll.verticalNormalizedPosition = float.Parse(value, CultureInfo.InvariantCulture);
+        }
+        else
+        {
+            Engine.Print($"no {name} to set on screen");
+        }
+    }
+
+    /// <summary>
     /// Prints what is on screen: panels shown, texts, toggles, buttons, fields, images and sprites.
     /// </summary>
     static void Show(GameObject g)
     {
-        var form = g.GetComponent<Animator>();
-
-        if (!g.activeSelf || g.CompareTag("Panel") && form != null && !form.GetBool("Show"))
+        if (!Visible(g))
         {
             return;
         }

@@ -1,4 +1,4 @@
-// The host's scenes: Menu (build index 0) and Gameplay (1), built in code with every field wired.
+// The host's scenes: Menu (build index 0) and Gameplay (1), built in code with every field and widget wired.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -37,9 +37,25 @@ public static class Scenes
         return label;
     }
 
-    static Button Button(string name, GameObject parent) => Add<Button>(Obj(name, parent));
+    /// <summary>
+    /// A button whose press calls the target's method, with the argument if one is given.
+    /// </summary>
+    static Button Button(string name, GameObject parent, Component target, string method, object argument = null)
+    {
+        var button = Add<Button>(Obj(name, parent));
+        button.onClick.AddPersistentListener(target, method, argument);
+        return button;
+    }
 
-    static Toggle Toggle(string name, GameObject parent) => Add<Toggle>(Obj(name, parent));
+    /// <summary>
+    /// A toggle whose change calls the target's method with its new state.
+    /// </summary>
+    static Toggle Toggle(string name, GameObject parent, Component target, string method)
+    {
+        var toggle = Add<Toggle>(Obj(name, parent));
+        toggle.onValueChanged.AddPersistentListener(target, method);
+        return toggle;
+    }
 
     static AudioClip Clip(string name) => new AudioClip { name = name };
 
@@ -74,24 +90,27 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A page's hidden content with its bar and back button animators.
+    /// A page's hidden content with its bar and back button animators; the back button goes to main.
     /// </summary>
-    static GameObject Page(string name, GameObject screen, out Animator bar, out Animator backBtn)
+    static GameObject Page(string name, MenuScreen screen, MenuController menu, out Animator bar, out Animator backBtn)
     {
-        var content = Hidden(Obj(name, screen, "Panel"));
+        var content = Hidden(Obj(name, screen.gameObject, "Panel"));
         bar = Add<Animator>(Obj("Bar", content));
-        backBtn = Add<Animator>(Obj("Back", content));
+        backBtn = Add<Animator>(Button("Back", content, menu, "NavigateTo", "main").gameObject);
         return content;
     }
 
     /// <summary>
-    /// A scroll view whose container keeps a header as its first child.
+    /// A scroll view whose container keeps a header as its first child, and the slider beside it;
+    /// each moves the screen's other.
     /// </summary>
-    static Transform List(GameObject content, string header, out Slider slider, out ScrollRect scrollRect)
+    static Transform List(MenuScreen screen, GameObject content, string header, out Slider slider, out ScrollRect scrollRect)
     {
         slider = Add<Slider>(Obj("Slider", content));
         scrollRect = Add<ScrollRect>(Obj("ScrollView", content));
         scrollRect.verticalNormalizedPosition = 1f;
+        slider.onValueChanged.AddPersistentListener(screen, "UpdateScrollRectPosition");
+        scrollRect.onValueChanged.AddPersistentListener(screen, "UpdateSliderValue");
         var container = Obj("Container", scrollRect.gameObject);
         Label("Header", container, header);
         return container.transform;
@@ -113,15 +132,16 @@ public static class Scenes
         var main = Add<MainScreen>(Obj("MainScreen"));
         main.background = background;
         main.content = Obj("MainPage", main.gameObject, "Panel");
-        main.musicBtn = Toggle("Music", main.content);
-        main.soundFxBtn = Toggle("SoundFx", main.content);
-        main.controlBtn = Toggle("AltControl", main.content);
+        main.musicBtn = Toggle("Music", main.content, main, "OnMusicBtnClick");
+        main.soundFxBtn = Toggle("SoundFx", main.content, main, "OnSoundFxBtnClick");
+        main.controlBtn = Toggle("AltControl", main.content, main, "OnControlBtnClick");
         main.bottomButtons = Add<Animator>(Obj("BottomButtons", main.content));
         main.bottomButtons.SetBool("Show", true);
+        Button("Play", main.bottomButtons.gameObject, main, "OnPlayBtnClick");
 
-        foreach (var name in new[] { "Play", "Leaderboards", "Shop", "Credits" })
+        foreach (var page in new[] { "Leaderboards", "Shop", "Credits" })
         {
-            Button(name, main.bottomButtons.gameObject);
+            Button(page, main.bottomButtons.gameObject, menu, "NavigateTo", page.ToLower());
         }
 
         menu.main = main;
@@ -129,8 +149,8 @@ public static class Scenes
 
         var leaderboards = Add<LeaderboardsScreen>(Obj("LeaderboardsScreen"));
         leaderboards.background = background;
-        leaderboards.content = Page("LeaderboardsPage", leaderboards.gameObject, out leaderboards.bar, out leaderboards.backBtn);
-        leaderboards.scoreItemsContainer = List(leaderboards.content, "Rank | Nick | Score | Flag", out leaderboards.slider, out leaderboards.scrollRect);
+        leaderboards.content = Page("LeaderboardsPage", leaderboards, menu, out leaderboards.bar, out leaderboards.backBtn);
+        leaderboards.scoreItemsContainer = List(leaderboards, leaderboards.content, "Rank | Nick | Score | Flag", out leaderboards.slider, out leaderboards.scrollRect);
         var row = Prefab("ScoreItem", "ScoreItemUI");
         var scoreItem = Add<ScoreItemUI>(row);
         scoreItem.position = Label("Position", row);
@@ -139,20 +159,23 @@ public static class Scenes
         scoreItem.countryImage = Add<Image>(Obj("Flag", row));
         leaderboards.scoreItemPrefab = scoreItem;
         leaderboards.nickBar = Hidden(Obj("NickBar", leaderboards.gameObject));
-        Add<InputField>(Obj("NickField", leaderboards.nickBar));
+        Add<InputField>(Obj("NickField", leaderboards.nickBar)).onEndEdit.AddPersistentListener(leaderboards, "OnNickChanged");
+        // The country dropdown's listener is added by LeaderboardsScreen.Start.
         leaderboards.countrySelect = Add<Dropdown>(Obj("Country", leaderboards.nickBar));
         menu.leaderboards = leaderboards;
 
         var shop = Add<ShopScreen>(Obj("ShopScreen"));
         shop.background = background;
-        shop.content = Page("ShopPage", shop.gameObject, out shop.bar, out shop.backBtn);
-        shop.iapItemsContainer = List(shop.content, "Item | Description | Price | Icon", out shop.slider, out shop.scrollRect);
+        shop.content = Page("ShopPage", shop, menu, out shop.bar, out shop.backBtn);
+        shop.iapItemsContainer = List(shop, shop.content, "Item | Description | Price | Icon", out shop.slider, out shop.scrollRect);
         var item = Prefab("IAPItem", "IAPItemUI");
         var iapItem = Add<IAPItemUI>(item);
         iapItem.title = Label("Title", item);
         iapItem.description = Label("Description", item);
         iapItem.price = Label("Price", item);
         iapItem.icon = Add<Image>(Obj("Icon", item));
+        // Each row is a button that buys its own item.
+        Add<Button>(item).onClick.AddPersistentListener(iapItem, "Click");
         shop.iapItemPrefab = iapItem;
         shop.bootsCount = Label("Boots", shop.content);
         shop.helmetsCount = Label("Headphones", shop.content);
@@ -162,16 +185,16 @@ public static class Scenes
 
         var credits = Add<CreditsScreen>(Obj("CreditsScreen"));
         credits.background = background;
-        credits.content = Page("CreditsPage", credits.gameObject, out credits.bar, out credits.backBtn);
+        credits.content = Page("CreditsPage", credits, menu, out credits.bar, out credits.backBtn);
         Label("Authors", credits.content, "Made by the studio: code, art and music.");
-        Button("StudioSite", credits.content);
+        Button("StudioSite", credits.content, credits, "OnPelveRioGamesBtnClick");
         menu.credits = credits;
 
         var rate = Add<RateController>(Obj("RateController"));
         rate.animator = Form("RateWindow");
         Label("RateText", rate.animator.gameObject, "Do you like the game? Rate it!");
-        Button("Rate", rate.animator.gameObject);
-        Button("Later", rate.animator.gameObject);
+        Button("Rate", rate.animator.gameObject, rate, "HideRateWindow").onClick.AddPersistentListener(main, "OnRateBtnClick");
+        Button("Later", rate.animator.gameObject, rate, "HideRateWindow");
     }
 
     static void Gameplay()
@@ -257,7 +280,7 @@ public static class Scenes
         hudController.comboMeter = Add<ComboMeter>(meter);
         hudController.comboMeter.bar = Add<Image>(Obj("ComboBar", meter));
         hudController.comboMeter.bar.fillAmount = 0f;
-        Button("Pause", hud);
+        Button("Pause", hud, game, "Pause", true);
         game.hud = hud;
         game.DPad = DPad("DPad", hud);
         game.altDPad = Hidden(DPad("AltDPad", hud));
@@ -277,13 +300,13 @@ public static class Scenes
         gameOver.best = Label("Best", form);
         gameOver.lifesLeft = Label("LifesLeft", form);
         gameOver.positionText = Label("Position", form);
-        gameOver.reviveBtn = Button("Revive", form);
-        gameOver.buyLifeBtn = Button("BuyLife", form);
-        gameOver.rankingBtn = Button("Ranking", form).gameObject;
-        Button("Retry", form);
+        gameOver.reviveBtn = Button("Revive", form, gameOver, "OnReviveBtnClick");
+        gameOver.buyLifeBtn = Button("BuyLife", form, gameOver, "OnBuyBtnClick");
+        gameOver.rankingBtn = Button("Ranking", form, gameOver, "OnRankingBtnClick").gameObject;
+        Button("Retry", form, gameOver, "OnRetryBtnClick");
         gameOver.bonusPanel = Obj("AdBonus", form);
         Label("AdBonusText", gameOver.bonusPanel, "Watch a video for a free life!");
-        Button("GetBonus", gameOver.bonusPanel);
+        Button("GetBonus", gameOver.bonusPanel, gameOver, "OnGetBonusBtnClick");
         game.gameOverScreen = gameOver;
 
         var pause = Add<PauseScreen>(Form("PauseForm").gameObject);
@@ -293,20 +316,21 @@ public static class Scenes
         pause.bootsCount = Label("BootsCount", form);
         pause.headphonesCount = Label("HeadphonesCount", form);
         pause.basketsCount = Label("BasketsCount", form);
-        pause.bootsBtn = Button("UseBoots", form);
-        pause.headphonesBtn = Button("UseHeadphones", form);
-        pause.basketBtn = Button("UseBasket", form);
-        Button("Resume", form);
-        Button("Menu", form);
+        pause.bootsBtn = Button("UseBoots", form, pause, "UseBootsBtnClick");
+        pause.headphonesBtn = Button("UseHeadphones", form, pause, "UseHeadphonesBtnClick");
+        pause.basketBtn = Button("UseBasket", form, pause, "UseBasketBtnClick");
+        Button("Resume", form, pause, "OnResumeBtnClick");
+        Button("Menu", form, pause, "OnMenuBtnClick");
         game.pauseScreen = pause;
     }
 
     static GameObject DPad(string name, GameObject hud)
     {
+        // The arrow keys play the pad's buttons.
         var pad = Obj(name, hud, "Panel");
-        Button("Left", pad);
-        Button("Right", pad);
-        Button("Jump", pad);
+        Add<Button>(Obj("Left", pad));
+        Add<Button>(Obj("Right", pad));
+        Add<Button>(Obj("Jump", pad));
         return pad;
     }
 

@@ -16,9 +16,9 @@ public class JobTests : Session
         Assert.Contains("play menu-music", Output);
         Assert.True(Shown("MainPage"));
         string nick = LeaderboardManager.Instance.Nick;
-        Run("send MainScreen OnMusicBtnClick false");
+        Run("set Music off");
         Play();
-        Run("send GameController ReturnToMenu", "wait 0.1");
+        Run("press Pause", "press Menu", "wait 0.1");
 
         Assert.Single(Engine.Live(), g => g.name == "Managers");
         Assert.Same(SoundManager.Instance, Get<SoundManager>("Managers"));
@@ -30,7 +30,7 @@ public class JobTests : Session
     [Fact]
     public void MenuNavigatesAndEscapeGoesBackThenQuits()
     {
-        Run("send MenuController NavigateTo leaderboards", "wait 0.1");
+        Run("press Leaderboards", "wait 0.1");
         Assert.True(Shown("LeaderboardsPage") && Shown("NickBar") && !Shown("MainPage"));
         Run("down Escape", "up Escape", "wait 0.1");
         Assert.True(Shown("MainPage") && !Shown("LeaderboardsPage"));
@@ -45,7 +45,7 @@ public class JobTests : Session
     [Fact]
     public void SettingsMuteSilenceAndPickTheDPad()
     {
-        Run("send MainScreen OnMusicBtnClick false", "send MainScreen OnSoundFxBtnClick false", "send MainScreen OnControlBtnClick true");
+        Run("set Music off", "set SoundFx off", "set AltControl on");
         Play();
         Run("down UpArrow", "wait 0.5");
 
@@ -65,8 +65,9 @@ public class JobTests : Session
         Restart();
         Assert.True(Get<Animator>("RateWindow").GetBool("Show"));
 
-        Run("send MainScreen OnRateBtnClick");
+        Run("press Rate");
         Assert.Contains("open market://details?id=example.studio.game", Output);
+        Assert.False(Get<Animator>("RateWindow").GetBool("Show"));
         Restart();
         Restart();
         Restart();
@@ -77,31 +78,32 @@ public class JobTests : Session
     [Fact]
     public void CreditsShowAndOpenTheStudio()
     {
-        Run("send MenuController NavigateTo credits", "send CreditsScreen OnPelveRioGamesBtnClick");
+        Run("press Credits", "press StudioSite");
 
         Assert.True(Shown("CreditsPage"));
         Assert.Contains("open http://studio.example", Output);
+        Run("press Back");
+        Assert.True(Shown("MainPage") && !Shown("CreditsPage"));
     }
 
     [Fact]
     public void ShopListsItemsAndGrantsOnlyApprovedPurchases()
     {
-        Run("send MenuController NavigateTo shop", "wait 0.1", "send MenuController NavigateTo main", "send MenuController NavigateTo shop", "wait 0.1");
+        Run("press Shop", "wait 0.1", "press Back", "press Shop", "wait 0.1");
         var rows = Tagged("IAPItemUI");
         Assert.Equal(7, rows.Length);
         Assert.Equal("Basket 5x", rows[0].GetComponentInChildren<Text>().text);
         Assert.Equal("$0.99", rows[0].transform.GetChild(2).GetComponent<Text>().text);
         Assert.Equal("basket", rows[0].transform.GetChild(3).GetComponent<Image>().sprite.name);
 
-        Run("send ShopScreen Buy boots_5x");
-        Assert.Contains("PurchaseFailureReason: PaymentDeclined", Output);
+        Run("press Boots 5x");
+        Assert.Contains("Product: 'boots_5x', PurchaseFailureReason: PaymentDeclined", Output);
         Assert.Equal("0x", Text("Boots"));
         UnityPurchasing.ApprovePurchase("package_all_5x");
         Assert.Equal("5x", Text("Boots"));
         Assert.Contains("\"iap_lifes\":\"5\"", File.ReadAllText(PlayerPrefs.Path));
 
-        Get<Slider>("Slider").value = 0.25f;
-        Run("send ShopScreen UpdateScrollRectPosition");
+        Run("set Slider 0.25");
         Assert.Equal(0.75f, Get<ScrollRect>("ScrollView").verticalNormalizedPosition);
     }
 
@@ -111,21 +113,22 @@ public class JobTests : Session
         StartServer();
         Post("Ace", 500, "other-device");
         LeaderboardManager.Instance.SendScore(120);
-        Run("wait 0.1", "send MenuController NavigateTo leaderboards", "wait 0.1");
+        Run("wait 0.1", "press Leaderboards", "wait 0.1");
 
         string nick = LeaderboardManager.Instance.Nick;
         Assert.Equal($"1 Ace 500 Spain\n2 {nick} 120 Unknown", Rows());
         Assert.Equal(Color.yellow, Tagged("ScoreItemUI")[1].GetComponentInChildren<Text>().color);
         Assert.Equal(40, Get<Dropdown>("Country").options.Count);
 
-        Run("send LeaderboardsScreen OnNickChanged Bob", "wait 0.1", "send LeaderboardsScreen OnCountryChanged 34", "wait 0.1");
+        Run("set NickField Bob", "wait 0.1", "set Country Spain", "wait 0.1");
         Assert.Equal("1 Ace 500 Spain\n2 Bob 120 Spain", Rows());
         Assert.Equal("Spain", PlayerPrefs.GetString("country"));
-        Run("send MenuController NavigateTo main", "send MenuController NavigateTo leaderboards", "wait 0.1");
+        Run("press Back", "press Leaderboards", "wait 0.1");
         Assert.Equal("1 Ace 500 Spain\n2 Bob 120 Spain", Rows());
+        Assert.Equal(("Bob", 34), (Get<InputField>("NickField").text, Get<Dropdown>("Country").value));
+        Assert.Single(Output.Split("\n"), "log 34");
 
-        Get<ScrollRect>("ScrollView").verticalNormalizedPosition = 0.25f;
-        Run("send LeaderboardsScreen UpdateSliderValue");
+        Run("set ScrollView 0.25");
         Assert.Equal(0.75f, Get<Slider>("Slider").value);
     }
 
@@ -265,9 +268,10 @@ public class JobTests : Session
     [Fact]
     public void AdBonusRevivesAndRetryAndRankingLeave()
     {
+        StartServer();
         Play();
         Die();
-        Run("wait 3.1", "send GameOverForm OnBuyBtnClick", "send GameOverForm OnGetBonusBtnClick", "wait 0.6");
+        Run("wait 3.1", "press BuyLife", "press GetBonus", "wait 0.6");
 
         Assert.Contains("Product: 'life_5x', PurchaseFailureReason: PaymentDeclined", Output);
         Assert.Contains("ad rewarded video shown", Output);
@@ -277,10 +281,10 @@ public class JobTests : Session
         Assert.True(Until(() => Tagged("Banana").Length > 0, 6f));
 
         Die();
-        Run("wait 3.1", "send GameOverForm OnRetryBtnClick", "wait 0.1");
+        Run("wait 3.1", "press Retry", "wait 0.1");
         Assert.Equal(GameController.GameState.InGame, Game.State);
         Die();
-        Run("wait 3.1", "send GameOverForm OnRankingBtnClick", "wait 0.1");
+        Run("wait 3.1", "press Ranking", "wait 0.1");
         Assert.True(Shown("LeaderboardsPage"));
     }
 
@@ -296,14 +300,14 @@ public class JobTests : Session
         Assert.Equal(("5x", "0x"), (Text("BootsCount"), Text("HeadphonesCount")));
         Assert.False(Get<Button>("UseHeadphones").interactable);
         Assert.Contains("log Saving score", Output);
-        Run("send PauseForm UseBootsBtnClick");
+        Run("press UseBoots");
         Assert.Equal("4x", Text("BootsCount"));
         Assert.False(Get<Button>("UseBoots").interactable);
 
         Run("down Escape", "up Escape", "wait 0.6");
         Assert.Equal(GameController.GameState.InGame, Game.State);
         Assert.True(Game.monkey.BootsEnabled);
-        Run("send GameController OnApplicationFocus false", "send PauseForm OnMenuBtnClick", "wait 0.1");
+        Run("send GameController OnApplicationFocus false", "press Menu", "wait 0.1");
         Assert.True(Shown("MainPage") && Time.timeScale == 1f);
     }
 

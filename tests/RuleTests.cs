@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: scoring, difficulty, power-ups, lives, pause and ranking.
+/// The rules that the jobs rest on: scoring, difficulty, power-ups, lives, what the screen offers, pause and ranking.
 /// </summary>
 public class RuleTests : Session
 {
@@ -162,7 +162,7 @@ public class RuleTests : Session
         Run("wait 3.1");
         Assert.True(Shown("Revive") && !Shown("BuyLife"));
 
-        Run("send GameOverForm OnReviveBtnClick", "wait 0.4");
+        Run("press Revive", "wait 0.4");
         Assert.Equal((5, GameController.GameState.GameOver), (IAPManager.Instance.Lifes, Game.State));
         Run("wait 0.2");
         Assert.Equal((4, GameController.GameState.InGame), (IAPManager.Instance.Lifes, Game.State));
@@ -177,7 +177,7 @@ public class RuleTests : Session
     {
         Play();
         Die();
-        Run("wait 3.1", "send GameOverForm OnBuyBtnClick");
+        Run("wait 3.1", "press BuyLife");
         Assert.True(Shown("BuyLife") && !Shown("Revive"));
 
         UnityPurchasing.ApprovePurchase("life_5x");
@@ -186,12 +186,31 @@ public class RuleTests : Session
     }
 
     [Fact]
+    public void OnlyWhatTheScreenOffersCanBeUsed()
+    {
+        Run("press StudioSite", "press Boots 5x", "set Music maybe", "send MainScreen OnPlayBtnClick", "wait 0.1");
+        Assert.DoesNotMatch("open http|PaymentDeclined", Output);
+        Assert.Contains("no StudioSite button to press on screen", Output);
+        Assert.Contains("can't read: set Music maybe", Output);
+        Assert.True(Get<Toggle>("Music").isOn && Shown("MainPage"));
+
+        Play();
+        Run("press GetBonus", "press Pause", "press UseBoots");
+        Assert.Equal((false, "0x"), (Game.monkey.BootsEnabled, Text("BootsCount")));
+        Run("press Resume", "wait 0.6");
+        Die();
+        Run("wait 3.1", "press Revive", "wait 0.6");
+        Assert.Equal((0, GameController.GameState.GameOver), (IAPManager.Instance.Lifes, Game.State));
+        Assert.DoesNotContain("ad rewarded video shown", Output);
+    }
+
+    [Fact]
     public void PauseComesOnlyFromPlayAndResumeOnlyAfterTheHide()
     {
         Play();
         Run("down X", "up X", "wait 0.1");
         UnityPurchasing.ApprovePurchase("package_all_5x");
-        Run("send GameController Pause true", "send PauseForm OnResumeBtnClick", "wait 0.4");
+        Run("press Pause", "press Resume", "wait 0.4");
         Assert.Equal((GameController.GameState.Pause, 0f), (Game.State, Time.timeScale));
         Assert.False(Get<Button>("UseBoots").interactable);
         Assert.True(Get<Button>("UseBasket").interactable);

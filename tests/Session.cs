@@ -85,7 +85,7 @@ public abstract class Session : IDisposable
         return true;
     }
 
-    protected static void Play() => Run("send MainScreen OnPlayBtnClick", "wait 0.1");
+    protected static void Play() => Run("press Play", "wait 0.1");
 
     /// <summary>
     /// Walks the monkey with the arrow keys until it stands at x.

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -162,7 +163,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The host's SendMessage to a named active object: what a wired button, toggle or field does.
+        /// The host's SendMessage to a named active object, such as OnApplicationFocus.
         /// </summary>
         public static bool Send(string objectName, string method, string value = null)
         {
@@ -225,7 +226,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies values, assets and arrays; references into the copied hierarchy point into the copy.
+        /// Copies values, assets, arrays and events; references into the copied hierarchy point into the copy.
         /// </summary>
         static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
@@ -244,6 +245,12 @@ namespace UnityEngine
         static bool Map(object value, Dictionary<Object, Object> map, out object result)
         {
             result = value is Object o && map.TryGetValue(o, out var copy) ? copy : value;
+
+            if (value is UnityEventBase wiring)
+            {
+                result = wiring.Copy(map);
+                return true;
+            }
 
             if (value is Array array)
             {

@@ -1,6 +1,7 @@
-// Stand-in for Unity's UI components: their state only, with no drawing.
+// Stand-in for Unity's UI components: their state and events, with no drawing.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -14,56 +15,83 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public float fillAmount = 1f;
+        float fill = 1f;
+
+        /// <summary>
+        /// Kept within 0..1, as the engine keeps it.
+        /// </summary>
+        public float fillAmount
+        {
+            get => fill;
+            set => fill = Mathf.Clamp(value, 0f, 1f);
+        }
     }
 
     public class Button : Component
     {
         public bool interactable = true;
+        public UnityEvent onClick = new UnityEvent();
     }
 
+    // A toggle, slider, scroll view or dropdown tells its handlers of each change, whoever makes it.
     public class Toggle : Component
     {
-        public bool isOn;
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
+        bool on;
+
+        public bool isOn
+        {
+            get => on;
+            set => onValueChanged.Change(ref on, value);
+        }
     }
 
     public class Slider : Component
     {
-        public float value;
+        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
+        float current;
+
+        /// <summary>
+        /// Clamped to 0..1.
+        /// </summary>
+        public float value
+        {
+            get => current;
+            set => onValueChanged.Change(ref current, Mathf.Clamp(value, 0f, 1f));
+        }
     }
 
     public class ScrollRect : Component
     {
-        public float verticalNormalizedPosition;
+        public UnityEvent<Vector2> onValueChanged = new UnityEvent<Vector2>();
+        Vector2 position;
+
+        public float verticalNormalizedPosition
+        {
+            get => position.y;
+            set => onValueChanged.Change(ref position, new Vector2(position.x, value));
+        }
     }
 
     public class InputField : Component
     {
         public string text = "";
+        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
     }
 
     public class Dropdown : Component
     {
         public readonly List<OptionData> options = new List<OptionData>();
-        public readonly DropdownEvent onValueChanged = new DropdownEvent();
+        public DropdownEvent onValueChanged = new DropdownEvent();
         int selected;
 
         /// <summary>
-        /// Clamped to the options; a change tells onValueChanged.
+        /// Clamped to the options.
         /// </summary>
         public int value
         {
             get => selected;
-            set
-            {
-                value = Math.Clamp(value, 0, Math.Max(options.Count - 1, 0));
-
-                if (value != selected)
-                {
-                    selected = value;
-                    onValueChanged.Invoke(value);
-                }
-            }
+            set => onValueChanged.Change(ref selected, Math.Clamp(value, 0, Math.Max(options.Count - 1, 0)));
         }
 
         public void ClearOptions()
@@ -87,13 +115,8 @@ namespace UnityEngine.UI
             public Sprite image { get; set; }
         }
 
-        public class DropdownEvent
+        public class DropdownEvent : UnityEvent<int>
         {
-            Action<int> listeners;
-
-            public void AddListener(Action<int> call) => listeners += call;
-
-            public void Invoke(int value) => listeners?.Invoke(value);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the admob ad network: ads print that they showed, videos load at once and play to their end.
+// Stand-in for the admob ad network: ads print that they showed, videos load at once and each plays once to its end.
 using UnityEngine;
 
 namespace admob
@@ -14,6 +14,7 @@ namespace admob
     public class Admob
     {
         public AdmobEventHandler rewardedVideoEventHandler;
+        bool videoLoaded;
 
         /// <summary>
         /// Each caller gets its own network link.
@@ -32,12 +33,19 @@ namespace admob
 
         public void loadRewardedVideo(string rewardedVideoID)
         {
+            videoLoaded = true;
             Engine.Print("ad rewarded video loaded");
             rewardedVideoEventHandler?.Invoke(AdmobEvent.onAdLoaded, rewardedVideoID);
         }
 
         public void showRewardedVideo()
         {
+            if (!videoLoaded)
+            {
+                return;
+            }
+
+            videoLoaded = false;
             Engine.Print("ad rewarded video shown");
             rewardedVideoEventHandler?.Invoke(AdmobEvent.onRewarded, "");
         }
