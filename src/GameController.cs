@@ -82,6 +82,8 @@ public class GameController : MonoBehaviour
             if (bonusLeftTime <= 0f)
             {
                 BonusMode = false;
+                // The combo starts again, else the next catch would bring the bonus back at once.
+                Combo = 0;
                 // Passing true re-queues the monkeys and banana spawns. This drops the fast bonus
                 // spawn times.
                 UpdateDifficulty(true);

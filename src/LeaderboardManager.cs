@@ -246,7 +246,7 @@ public class LeaderboardManager : MonoBehaviour
 	/// <returns>The score coroutine.</returns>
 	private IEnumerator SendScoreCoroutine()
 	{
-		string data = string.Format("{{\"nick\":\"{0}\",\"score\":{1},\"deviceHash\":\"{2}\",\"micropayments\":{3},\"requestHash\":\"{4}\", \"country\":\"{5}\"}}", Nick, scoreTmp, DeviceHash, micropaymentsTmp, requestHashTmp, Country);
+		string data = string.Format("{{\"nick\":\"{0}\",\"score\":{1},\"deviceHash\":\"{2}\",\"micropayments\":{3},\"requestHash\":\"{4}\", \"country\":\"{5}\"}}", EscapeJson(Nick), scoreTmp, DeviceHash, micropaymentsTmp, requestHashTmp, EscapeJson(Country));
 		byte[] postData = Encoding.UTF8.GetBytes(data);
 
 		WWW www = new WWW(leaderboardURL + "highscores", postData);
@@ -291,6 +291,34 @@ public class LeaderboardManager : MonoBehaviour
 				Debug.LogWarning("Couldn't read scores...");
 			}
 		}
+	}
+
+	/// <summary>
+	/// Escapes text for a JSON string: quotes, backslashes and control characters.
+	/// </summary>
+	/// <returns>The escaped text.</returns>
+	/// <param name="text">Text.</param>
+	private static string EscapeJson(string text)
+	{
+		var builder = new StringBuilder();
+
+		foreach (char c in text)
+		{
+			if (c == '"' || c == '\\')
+			{
+				builder.Append('\\').Append(c);
+			}
+			else if (c < ' ')
+			{
+				builder.AppendFormat("\\u{0:x4}", (int)c);
+			}
+			else
+			{
+				builder.Append(c);
+			}
+		}
+
+		return builder.ToString();
 	}
 
 	/// <summary>
@@ -380,7 +408,7 @@ public class LeaderboardManager : MonoBehaviour
 			case SystemLanguage.Ukrainian:
 				return "Ukraine";
 			case SystemLanguage.Vietnamese:
-				return "China";
+				return "Vietnam";
 			case SystemLanguage.ChineseSimplified:
 				return "China";
 			case SystemLanguage.ChineseTraditional:

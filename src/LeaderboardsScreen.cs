@@ -60,9 +60,13 @@ public class LeaderboardsScreen : MenuScreen
         background.color = new Color(0.5f, 0.5f, 0.5f);
         nickBar.GetComponentInChildren<InputField>().text = LeaderboardManager.Instance.Nick;
         // Dropdown text uses spaces and stored countries use hyphens, so "New Zealand" matches
-        // "New-Zealand". FindIndex gives -1 when nothing matches. Setting value can fire
-        // OnCountryChanged.
-        countrySelect.value = countries.FindIndex(x => x.text.Replace(" ", "-") == LeaderboardManager.Instance.Country);
+        // "New-Zealand". A country with no flag leaves the dropdown as it is. Setting value can
+        // fire OnCountryChanged.
+        int countryIndex = countries.FindIndex(x => x.text.Replace(" ", "-") == LeaderboardManager.Instance.Country);
+        if (countryIndex >= 0)
+        {
+            countrySelect.value = countryIndex;
+        }
 
         LeaderboardManager.Instance.GetBestScores();
     }
@@ -118,7 +122,10 @@ public class LeaderboardsScreen : MenuScreen
                 {
                     string countryText = LeaderboardManager.Instance.Country.Replace("-", " ");
                     Dropdown.OptionData country = countries.FirstOrDefault(x => x.text == countryText);
-                    scoreItemUI.countryImage.sprite = country.image;
+                    if (country != null)
+                    {
+                        scoreItemUI.countryImage.sprite = country.image;
+                    }
                     scoreItemUI.nick.text = LeaderboardManager.Instance.Nick;
 
                     break;

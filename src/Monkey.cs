@@ -326,7 +326,10 @@ public class Monkey : MonoBehaviour
     {
         // dizzyStars is set only by the dead animation event; reviving before it fires has nothing
         // to destroy.
-        Destroy(dizzyStars.gameObject);
+        if (dizzyStars != null)
+        {
+            Destroy(dizzyStars.gameObject);
+        }
         dizzyStars = null;
         animator.SetBool("Dead", false);
         SetFaceExpression(FaceExpression.Happy);

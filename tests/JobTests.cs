@@ -120,16 +120,24 @@ public class JobTests : Session
         Assert.Equal(Color.yellow, Tagged("ScoreItemUI")[1].GetComponentInChildren<Text>().color);
         Assert.Equal(40, Get<Dropdown>("Country").options.Count);
 
-        Run("set NickField Bob", "wait 0.1", "set Country Spain", "wait 0.1");
-        Assert.Equal("1 Ace 500 Spain\n2 Bob 120 Spain", Rows());
+        // A nick with quotes and braces reaches the server as typed.
+        Run("set NickField Bo\"b}", "wait 0.1", "set Country Spain", "wait 0.1");
+        Assert.Equal("1 Ace 500 Spain\n2 Bo\"b} 120 Spain", Rows());
         Assert.Equal("Spain", PlayerPrefs.GetString("country"));
         Run("press Back", "press Leaderboards", "wait 0.1");
-        Assert.Equal("1 Ace 500 Spain\n2 Bob 120 Spain", Rows());
-        Assert.Equal(("Bob", 34), (Get<InputField>("NickField").text, Get<Dropdown>("Country").value));
+        Assert.Equal("1 Ace 500 Spain\n2 Bo\"b} 120 Spain", Rows());
+        Assert.Equal(("Bo\"b}", 34), (Get<InputField>("NickField").text, Get<Dropdown>("Country").value));
         Assert.Single(Output.Split("\n"), "log 34");
 
         Run("set ScrollView 0.25");
         Assert.Equal(0.75f, Get<Slider>("Slider").value);
+
+        // A saved country with no flag is kept, and the player's row can still be patched.
+        PlayerPrefs.SetString("country", "Vietnam");
+        Restart();
+        Run("press Leaderboards", "wait 0.1", "set NickField Cuong", "wait 0.1", "press Back", "press Leaderboards", "wait 0.1");
+        Assert.Equal("Vietnam", PlayerPrefs.GetString("country"));
+        Assert.Equal("1 Ace 500 Spain\n2 Cuong 120 ", Rows());
     }
 
     [Fact]
@@ -200,9 +208,11 @@ public class JobTests : Session
         Assert.Contains("sound bonus-activated\nplay bonus-music", Output);
         Assert.True(Until(() => Tagged("BananaPeel").Length > 0, 3f));
         Assert.Equal(5, Game.Combo);
-        Run("wait 10");
-        Assert.False(Game.BonusMode);
+        Assert.True(Until(() => !Game.BonusMode, 10f));
         Assert.Contains("play ingame-music", Output.Split("bonus-music").Last());
+        // The combo starts again, so a catch just after the bonus does not bring it back.
+        Game.OnBananaCatch(GameObject.Find("Basket"));
+        Assert.Equal((false, 1), (Game.BonusMode, Game.Combo));
     }
 
     [Fact]

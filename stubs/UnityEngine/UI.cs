@@ -86,12 +86,20 @@ namespace UnityEngine.UI
         int selected;
 
         /// <summary>
-        /// Clamped to the options.
+        /// As in the engine, the value asked for is compared with the current one before it is
+        /// clamped to the options, so -1 on the first option still tells the first option.
         /// </summary>
         public int value
         {
             get => selected;
-            set => onValueChanged.Change(ref selected, Math.Clamp(value, 0, Math.Max(options.Count - 1, 0)));
+            set
+            {
+                if (value != selected && options.Count > 0)
+                {
+                    selected = Math.Clamp(value, 0, options.Count - 1);
+                    onValueChanged.Invoke(selected);
+                }
+            }
         }
 
         public void ClearOptions()
