@@ -9,7 +9,7 @@ public class Puppet2D_Bakedmesh : MonoBehaviour {
 
 	void Start() 
 	{
-		skin = transform.GetComponent<SkinnedMeshRenderer>() as SkinnedMeshRenderer;
+		skin = transform.GetComponent<SkinnedMeshRenderer>();
 	}
 
 
