@@ -278,7 +278,7 @@ public class GameController : MonoBehaviour
         // Bonus bananas come every 0 to 1 s, shrinking with score down to 0.1 s, e.g. 0.5 s at
         // score 5000.
         bananaSpawningTime.Max = Mathf.Max(1f - Score * 0.0001f, 0.1f);
-        ResetBananaCoroutine();
+        RequeueBananaSpawn();
     }
 
     void UpdateDifficulty(bool requeue = false)
@@ -305,7 +305,7 @@ public class GameController : MonoBehaviour
 
         if (requeue)
         {
-            ResetBananaCoroutine();
+            RequeueBananaSpawn();
         }
     }
 
@@ -324,7 +324,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    void ResetBananaCoroutine()
+    void RequeueBananaSpawn()
     {
         CancelInvoke("SpawnBanana");
         QueueBananaSpawn();
