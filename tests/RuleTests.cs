@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: scoring, difficulty, power-ups, lives, what the screen offers, pause and ranking.
+/// The rules that play rests on: scoring, difficulty, power-ups, lives, what the screen offers, pause and ranking.
 /// </summary>
 public class RuleTests : Session
 {

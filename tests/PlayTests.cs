@@ -6,9 +6,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test for each job in the jobs list, played through the example's scenes.
+/// One test for each thing the game does, played through the example's scenes.
 /// </summary>
-public class JobTests : Session
+public class PlayTests : Session
 {
     [Fact]
     public void StartKeepsOneSetOfManagersAndThePrefs()
